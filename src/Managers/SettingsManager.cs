@@ -165,6 +165,38 @@ namespace ForcePlatform.Managers
             }
         }
 
+        /// <summary>
+        /// The licence text that the licence server issued, stored by License.SaveLicense.
+        /// </summary>
+        public static string License
+        {
+            get
+            {
+                return Properties.Settings.Default.License;
+            }
+            set
+            {
+                Properties.Settings.Default.License = value;
+                Properties.Settings.Default.Save();
+            }
+        }
+
+        /// <summary>
+        /// Address that License.RequestLicenseAsync posts the user name to.
+        /// </summary>
+        public static string LicenseServer
+        {
+            get
+            {
+                return Properties.Settings.Default.LicenseServer;
+            }
+            set
+            {
+                Properties.Settings.Default.LicenseServer = value;
+                Properties.Settings.Default.Save();
+            }
+        }
+
     }
 
 #nullable restore

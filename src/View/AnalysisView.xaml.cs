@@ -2,7 +2,6 @@ namespace ForcePlatform.View
 {
     using ForcePlatform.Models;
     using ForcePlatform.Serializers;
-    using FormsPlatform;
     using ScottPlot;
     using ScottPlot.Plottables;
     using System;

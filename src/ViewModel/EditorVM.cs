@@ -24,13 +24,6 @@ namespace ForcePlatform.ViewModel
             };
         }
 
-        public string FrameTime(int frame)
-        {
-            int frameMillis = App.TestManager.Test.Platform.Frames.Count > 0 && frame < App.TestManager.Test.Platform.Frames.Count ? (int)(App.TestManager.Test.Platform.Frames[frame].TimeStamp - App.TestManager.Test.Platform.Frames.First().TimeStamp).TotalMilliseconds : 0;
-            double frameSeconds = frameMillis / 1000.0;
-            return frameSeconds.ToString("F2") + " seg";
-        }
-
         public string FrameTimeDiff(int endFrame, int startFrame)
         {
             int frameMillis = endFrame < App.TestManager.Test.Platform.Frames.Count ? (int)(App.TestManager.Test.Platform.Frames[endFrame].TimeStamp - App.TestManager.Test.Platform.Frames[startFrame].TimeStamp).TotalMilliseconds : 0;

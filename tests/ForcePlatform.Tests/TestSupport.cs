@@ -1,0 +1,26 @@
+// Helpers shared by the tests. The settings are one user file for the whole process, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ForcePlatform.Tests;
+
+static class TestSupport
+{
+    /// <summary>Polls until the condition holds, failing after five seconds.</summary>
+    public static void WaitUntil(Func<bool> condition)
+    {
+        DateTime limit = DateTime.Now.AddSeconds(5);
+        while (!condition())
+        {
+            Assert.True(DateTime.Now < limit, "timed out waiting");
+            Thread.Sleep(10);
+        }
+    }
+
+    /// <summary>A new empty folder under the system's temporary folder.</summary>
+    public static string TempFolder()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "ForcePlatform.Tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        return folder;
+    }
+}
