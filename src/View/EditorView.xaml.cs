@@ -86,7 +86,7 @@ namespace ForcePlatform.View
 
         private void buttonEditPatient_Click(object sender, RoutedEventArgs e)
         {
-
+            mainWindow.showPatientView();
         }
 
         void LoadFrame(int frame)

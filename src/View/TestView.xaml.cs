@@ -183,7 +183,7 @@ namespace ForcePlatform.View
 
         private void buttonEditPatient_Click(object sender, RoutedEventArgs e)
         {
-
+            mainWindow.showPatientView();
         }
 
         private void LoadFrame(int frame)
