@@ -217,7 +217,9 @@ namespace ForcePlatform.Devices
 
                 i += 2;
 
-                if (frame_2.Buffer[i] != 0xcd && frame_2.Buffer[i + 1] != 0xcd)
+                // Only the pair CD CD marks an empty block; a first reading such as 205 has 0xCD
+                // in one byte alone.
+                if (!(frame_2.Buffer[i] == 0xcd && frame_2.Buffer[i + 1] == 0xcd))
                 {
                     if (i + 128 > frame_2.Buffer.Length)
                         break;

@@ -23,4 +23,13 @@ static class TestSupport
         Directory.CreateDirectory(folder);
         return folder;
     }
+
+    /// <summary>A path under the repository's root folder, found above the test's output folder.</summary>
+    public static string RepoPath(string relative)
+    {
+        DirectoryInfo? folder = new DirectoryInfo(AppContext.BaseDirectory);
+        while (folder != null && !Directory.Exists(Path.Combine(folder.FullName, "stubs")))
+            folder = folder.Parent;
+        return Path.Combine(folder!.FullName, relative);
+    }
 }
