@@ -1,3 +1,5 @@
+using ForcePlatform.Models;
+
 // Helpers shared by the tests. The settings are one user file for the whole process, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -31,5 +33,14 @@ static class TestSupport
         while (folder != null && !Directory.Exists(Path.Combine(folder.FullName, "stubs")))
             folder = folder.Parent;
         return Path.Combine(folder!.FullName, relative);
+    }
+
+    /// <summary>A 96 x 96 frame that is zero but for the given cells.</summary>
+    public static FrameModel Frame(DateTime time, params (int Row, int Column, ushort Value)[] cells)
+    {
+        FrameModel frame = new FrameModel { Data = new ushort[96, 96], TimeStamp = time };
+        foreach (var cell in cells)
+            frame.Data[cell.Row, cell.Column] = cell.Value;
+        return frame;
     }
 }
