@@ -145,11 +145,12 @@ namespace ForcePlatform.Devices
 
                 while (i < bytesRead)
                 {
-                    // acumular en holdBuffer
+                    // acumular en holdBuffer hasta el segundo byte del marcador; el primero ya está
+                    // en holdBuffer, aunque llegara en la lectura anterior
                     while (i < bytesRead &&
-                           !(readBuffer[i] == endFrameCmd[0] &&
-                           i + 1 < readBuffer.Length &&
-                           readBuffer[i + 1] == endFrameCmd[1]))
+                           !(readBuffer[i] == endFrameCmd[1] &&
+                           bufferLeng > 0 &&
+                           holdBuffer[bufferLeng - 1] == endFrameCmd[0]))
                     {
                         // trama sin marcador demasiado larga: se descarta
                         if (bufferLeng >= holdBuffer.Length)
@@ -162,9 +163,9 @@ namespace ForcePlatform.Devices
                     // si encontramos marcador
                     if (i < bytesRead)
                     {
-                        byte[] frameBytes = new byte[bufferLeng];
-                        Array.Copy(holdBuffer, frameBytes, bufferLeng);
-                        i += 2; // saltar marcador
+                        byte[] frameBytes = new byte[bufferLeng - 1];
+                        Array.Copy(holdBuffer, frameBytes, bufferLeng - 1);
+                        i += 1; // saltar el segundo byte del marcador
                         bufferLeng = 0;
 
                         // Each frame is decoded on a new thread, so NewFrameEvent is raised off

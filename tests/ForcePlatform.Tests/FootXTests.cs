@@ -51,14 +51,20 @@ public class FootXTests
         Assert.True(device.Start());
         Assert.Equal("RECORD", terminal.ReadText(6));
 
-        // Every column, wire 14 opening with 205 (0xCD in its low byte); then a frame with an empty block before its data.
+        // A frame whose end marker is split between two reads; every column, wire 14 opening with 205 (0xCD in its low
+        // byte); then a frame with an empty block before its data.
+        var split = Frame(Enumerable.Range(1, 8), []);
         var full = Frame(Enumerable.Range(1, 144), []);
         var sparse = Frame([3, 140], [2]);
+        // Over the port's read threshold, so a read ends after the marker's first byte.
+        terminal.Write(split.Bytes[..^1]);
+        Thread.Sleep(500);
         // The trailing bytes stand for the stream going on, so the port reaches its read threshold after the last frame.
-        terminal.Write([.. full.Bytes, .. sparse.Bytes, .. new byte[1200]]);
-        TestSupport.WaitUntil(() => frames.Count >= 2);
+        terminal.Write([split.Bytes[^1], .. full.Bytes, .. sparse.Bytes, .. new byte[1200]]);
+        TestSupport.WaitUntil(() => frames.Count >= 3);
 
         ushort[][] received = frames.Select(frame => frame.Data.Cast<ushort>().ToArray()).ToArray();
+        Assert.Contains(split.Expected.Cast<ushort>().ToArray(), received);
         Assert.Contains(full.Expected.Cast<ushort>().ToArray(), received);
         Assert.Contains(sparse.Expected.Cast<ushort>().ToArray(), received);
         Assert.Equal(205, full.Expected[8, 8]);
