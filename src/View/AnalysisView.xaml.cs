@@ -295,13 +295,15 @@ namespace ForcePlatform.View
 
                 using (Process? process = Process.Start(start))
                 {
+                    // El error se lee a la vez que la salida, para que un error largo no bloquee al script
+                    var errorsRead = process.StandardError.ReadToEndAsync();
                     using (var stdin = process.StandardInput)
                     {
                         stdin.Write(jsonString);
                     }
 
                     string response = process.StandardOutput.ReadToEnd();
-                    string errors = process.StandardError.ReadToEnd();
+                    string errors = errorsRead.Result;
 
                     process.WaitForExit();
 

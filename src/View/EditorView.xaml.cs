@@ -280,11 +280,11 @@ namespace ForcePlatform.View
                     for (int f = 0; f < App.TestManager.Test.Platform.Frames.Count; f++)
                     {
                         data = (ushort[,])App.TestManager.Test.Platform.Frames[f].Data.Clone();
+                        Array.Clear(App.TestManager.Test.Platform.Frames[f].Data);
                         for (int row = 0; row < data.GetLength(0); row++)
                         {
                             for (int col = 0; col < data.GetLength(1); col++)
                             {
-                                App.TestManager.Test.Platform.Frames[f].Data[row, col] = 0;
                                 int newCol = (int)(col - averageX + 48);
                                 int newRow = (int)(row - averageY + 48);
                                 if (newCol >= 0 && newCol < data.GetLength(1) && newRow >= 0 && newRow < data.GetLength(0))
