@@ -75,6 +75,8 @@ namespace ForcePlatform.Devices
                 Thread.Sleep(1000);
             }
 
+            // Quita el de un arranque anterior, para no quedar suscrito dos veces
+            serialPort.DataReceived -= DataReceivedHandler;
             serialPort.DataReceived += DataReceivedHandler;
             serialPort.Open();
 
@@ -116,6 +118,9 @@ namespace ForcePlatform.Devices
             catch (Exception ex)
             {
                 Console.WriteLine("Error al cerrar el puerto: " + ex.Message);
+                // STOP no llegó: el manejador se suelta igualmente y el fallo se informa
+                serialPort.DataReceived -= DataReceivedHandler;
+                return false;
             }
             finally
             {
