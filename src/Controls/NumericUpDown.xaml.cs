@@ -137,6 +137,8 @@ namespace ForcePlatform.Controls
             if (int.TryParse(ValueBox.Text, out var newVal))
             {
                 Value = newVal; // actualiza la propiedad con clamp
+                // Si el clamp deja Value como estaba, nada reescribe el texto fuera de rango
+                if (Value != newVal) ValueBox.Text = Value.ToString();
             }
             else
             {

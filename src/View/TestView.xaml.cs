@@ -25,6 +25,7 @@ namespace ForcePlatform.View
         private MainWindow mainWindow;
         private double[,] HeatmapData;
         private int isDrawing = 0;
+        private FrameModel? lastFrame;
 
         public TestView(MainWindow mainWindow)
         {
@@ -57,6 +58,8 @@ namespace ForcePlatform.View
 
         private void Display_Results(FrameModel frame)
         {
+            // El último cuadro pedido se dibuja al acabar el renderizado en curso
+            lastFrame = frame;
             // Uso correcto de Interlocked.Exchange para actualizar isDrawing
             if (Interlocked.Exchange(ref isDrawing, 1) == 1)
                 return; // Ya hay renderizado en curso
@@ -84,6 +87,8 @@ namespace ForcePlatform.View
                 finally
                 {
                     Interlocked.Exchange(ref isDrawing, 0);
+                    if (lastFrame is FrameModel next && next != frame)
+                        Display_Results(next);
                 }
             });
         }

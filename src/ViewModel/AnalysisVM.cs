@@ -98,8 +98,7 @@ namespace ForcePlatform.ViewModel
                 {
                     // Get the name of the file
                     string[] names = file.Split('\\');
-                    names = names[names.Length - 1].Split('.');
-                    string name = names.First();
+                    string name = Path.GetFileNameWithoutExtension(names[names.Length - 1]);
                     //Create and add FileInfo to collection
                     FileInfo fileInfo = new FileInfo { FilePath = file, Name = name };
                     _allFiles.Add(fileInfo);

@@ -46,6 +46,7 @@ namespace ForcePlatform.ViewModel
             {
                 App.TestManager.Test.Patient.BirthDate = value;
                 OnPropertyChanged("BirthDate");
+                OnPropertyChanged("Age");
             }
         }
 
