@@ -108,7 +108,7 @@ namespace ForcePlatform.Devices
 
                 // al detenerse detenemos la captura
                 serialPort.Write(stopCmd, 0, stopCmd.Length);
-                System.Threading.Thread.Sleep(200);
+                Thread.Sleep(200);
 
                 serialPort.DataReceived -= DataReceivedHandler;
 
@@ -193,41 +193,41 @@ namespace ForcePlatform.Devices
         }
 
 
-        private void ProcessFrame(object frame_)
+        private void ProcessFrame(object state)
         {
-            FrameBuffer frame_2 = (FrameBuffer)frame_;
+            FrameBuffer frameBuffer = (FrameBuffer)state;
 
             // Frames that do not start with the two-byte header pair are dropped without an event.
-            if (frame_2.Buffer == null || frame_2.Buffer.Length < 2 ||
-                frame_2.Buffer[0] != 0xfe || frame_2.Buffer[1] != 0xfe)
+            if (frameBuffer.Buffer == null || frameBuffer.Buffer.Length < 2 ||
+                frameBuffer.Buffer[0] != 0xfe || frameBuffer.Buffer[1] != 0xfe)
             {
                 return;
             }
             
-            FrameModel frame = new FrameModel() { Data = new ushort[96, 96], TimeStamp = frame_2.TimeStamp};
+            FrameModel frame = new FrameModel() { Data = new ushort[Rows, Columns], TimeStamp = frameBuffer.TimeStamp};
                     
             // Each block starts with a marker pair and a little-endian column number. The loop
             // stops at the first position without the marker, and its own i += 2 skips two more
             // bytes after each data block.
-            for (int i = 2; i + 1 < frame_2.Buffer.Length && frame_2.Buffer[i] == 0xdc && frame_2.Buffer[i + 1] == 0xdc; i += 2)
+            for (int i = 2; i + 1 < frameBuffer.Buffer.Length && frameBuffer.Buffer[i] == 0xdc && frameBuffer.Buffer[i + 1] == 0xdc; i += 2)
             {
 
                 i += 2;
 
-                if (i + 3 >= frame_2.Buffer.Length)
+                if (i + 3 >= frameBuffer.Buffer.Length)
                     break;
 
                 // The wire number minus one: wire 14 gives nCol 13, and wire 0 wraps to 65535,
                 // which the bounds check below then skips.
-                ushort nCol = (ushort)(frame_2.Buffer[i] + (frame_2.Buffer[i + 1] << 8) - 1);
+                ushort nCol = (ushort)(frameBuffer.Buffer[i] + (frameBuffer.Buffer[i + 1] << 8) - 1);
 
                 i += 2;
 
                 // Only the pair CD CD marks an empty block; a first reading such as 205 has 0xCD
                 // in one byte alone.
-                if (!(frame_2.Buffer[i] == 0xcd && frame_2.Buffer[i + 1] == 0xcd))
+                if (!(frameBuffer.Buffer[i] == 0xcd && frameBuffer.Buffer[i + 1] == 0xcd))
                 {
-                    if (i + 128 > frame_2.Buffer.Length)
+                    if (i + 128 > frameBuffer.Buffer.Length)
                         break;
 
                     if (nCol / 12 * 8 + 8 > frame.Data.GetLength(1))
@@ -238,7 +238,7 @@ namespace ForcePlatform.Devices
 
                     for (int j = 0; j < 128; j += 2)
                     {
-                        ushort val = (ushort)(frame_2.Buffer[i + j] + (frame_2.Buffer[i + j + 1] << 8));
+                        ushort val = (ushort)(frameBuffer.Buffer[i + j] + (frameBuffer.Buffer[i + j + 1] << 8));
 
                         // Each block of 64 values fills an 8 by 8 tile. nCol % 12 picks the tile
                         // row and nCol / 12 the tile column, and value k = j / 2 lands at row
