@@ -8,7 +8,7 @@ namespace ForcePlatform.ViewModel
     {
         private int _selectedEndFrame = 0;
         private int _selectedStartFrame = 0;
-        private string _selectedEndtTime = "0 seg";
+        private string _selectedEndTime = "0 seg";
         private string _selectedStartTime = "0 seg";
         private string _selectedDurationFrame = "0";
         private string _selectedDurationTime = "0 seg";
@@ -56,10 +56,10 @@ namespace ForcePlatform.ViewModel
 
         public string SelectedEndTime
         {
-            get => _selectedEndtTime;
+            get => _selectedEndTime;
             set
             {
-                _selectedEndtTime = value;
+                _selectedEndTime = value;
                 OnPropertyChanged("SelectedEndTime");
             }
         }
