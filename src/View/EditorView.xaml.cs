@@ -195,7 +195,7 @@ namespace ForcePlatform.View
 
                 ((EditorVM)DataContext).TriggerAllProperties();
 
-                var result = MessageBox.Show("Test cutted successfully.", "Success", MessageBoxButton.OK, MessageBoxImage.Information);
+                MessageBox.Show("Test cutted successfully.", "Success", MessageBoxButton.OK, MessageBoxImage.Information);
 
                 // Borrar archivo original
                 if (oldFilePath != null && oldFilePath != App.TestManager.Test.FilePath && File.Exists(oldFilePath))
@@ -298,7 +298,6 @@ namespace ForcePlatform.View
 
                     if (MessageBox.Show("Quieres sobreescribir el archivo original ?", "Borrar", MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
                     {
-                        string oldFilePath = App.TestManager.Test.FilePath;
                         TestJsonSerializer serializer = new TestJsonSerializer();
                         serializer.Serialize(App.TestManager.Test);
                     }

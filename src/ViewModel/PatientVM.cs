@@ -88,7 +88,7 @@ namespace ForcePlatform.ViewModel
             get => App.TestManager.Test.PatientInformation.ShoeSize;
             set
             {
-                App.TestManager.Test.PatientInformation.ShoeSize = value; ;
+                App.TestManager.Test.PatientInformation.ShoeSize = value;
                 OnPropertyChanged("ShoeSize");
             }
         }
