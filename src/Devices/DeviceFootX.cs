@@ -110,20 +110,19 @@ namespace ForcePlatform.Devices
                 serialPort.Write(stopCmd, 0, stopCmd.Length);
                 Thread.Sleep(200);
 
-                serialPort.DataReceived -= DataReceivedHandler;
-
                 serialPort.Close();                
 
             }
             catch (Exception ex)
             {
                 Console.WriteLine("Error al cerrar el puerto: " + ex.Message);
-                // STOP no llegó: el manejador se suelta igualmente y el fallo se informa
-                serialPort.DataReceived -= DataReceivedHandler;
+                // STOP no llegó: el fallo se informa
                 return false;
             }
             finally
             {
+                // El manejador se suelta tanto si STOP llegó como si no
+                serialPort.DataReceived -= DataReceivedHandler;
                 isStopping = false;
                 IsRecording = false;
             }
