@@ -97,8 +97,7 @@ namespace ForcePlatform.ViewModel
                 try
                 {
                     // Get the name of the file
-                    string[] names = file.Split('\\');
-                    string name = Path.GetFileNameWithoutExtension(names[names.Length - 1]);
+                    string name = Path.GetFileNameWithoutExtension(file);
                     //Create and add FileInfo to collection
                     FileInfo fileInfo = new FileInfo { FilePath = file, Name = name };
                     _allFiles.Add(fileInfo);
